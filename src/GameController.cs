@@ -825,7 +825,7 @@ public class GameController : MonoBehaviour
 			StartCoroutine("MoveVehicleAside", (AsyncParams));
 		}
 	}
-	private Boolean IsWithInTheTrack(int TrackIndex)
+	public Boolean IsWithInTheTrack(int TrackIndex)
 	{
 		// A lane counts as occupied within 1 unit either side of its centre, so between lanes the
 		// horn does nothing.

@@ -100,5 +100,8 @@ public class HUDController : MonoBehaviour
     public void GameResumed()
     {
         HasGamePaused = false;
+        // A new reading window from where the camera is now, which after a restart is back at the start.
+        TotalDeltaTime = 0f;
+        LastCameraPosition = Camera.main.transform.position.x;
     }
 }
