@@ -276,8 +276,8 @@ public class GameTests : IDisposable {
 	public void Restart_PlayStartsANewRoundFromTheStartLine () {
 		Play ("ONE_WAY");
 		HUD.AddScore (50);
-		Place (1, 4f);
-		Run ("down UpArrow", "wait 3", "up UpArrow", "click Play", "wait 0.1");
+		Place (1, 30f);
+		Run ("down UpArrow", "wait 5", "up UpArrow", "click Play", "wait 0.1");
 		Assert.Equal (0f, Player.position.x);
 		Assert.Equal ("0", HUD.ScoreText.text);
 		Assert.All (Controller.Tracks, Lane => Assert.Equal (0, Lane.GetTotalVehiclesOnTrack ()));
