@@ -119,11 +119,11 @@ public class GameTests : IDisposable {
 		Run ("play", "down UpArrow", "wait 0.25");
 		foreach (string Shown in new [] { "3", "2", "1", "GO" }) {
 			Assert.Equal (Shown, Controller.StartText.text);
-			Assert.True (Controller.StartText.gameObject.activeSelf);
+			Assert.True (Controller.StartText.gameObject.activeInHierarchy);
 			Assert.Equal (0f, Player.position.x);
 			Run ("wait 0.5");
 		}
-		Assert.False (Controller.StartText.gameObject.activeSelf);
+		Assert.False (Controller.StartText.gameObject.activeInHierarchy);
 		Assert.True (Player.position.x > 0f);
 	}
 
@@ -172,15 +172,15 @@ public class GameTests : IDisposable {
 		HUD.AddScore (123);
 		Place (1, 4f);
 		Run ("down UpArrow", "wait 1.5");
-		Assert.True (Controller.GameOverText.gameObject.activeSelf);
+		Assert.True (Controller.GameOverText.gameObject.activeInHierarchy);
 		Assert.Equal ("123", Controller.YourScoreText.text);
 		Assert.Equal ("0", Controller.HighScoreText.text);
-		Assert.False (Controller.HomeButton.gameObject.activeSelf);
+		Assert.False (Controller.HomeButton.gameObject.activeInHierarchy);
 		Run ("wait 3.5");
 		Assert.Equal ("12", Controller.CoinsText.text);
 		Assert.Equal ("12", Controller.TotalCoinsText.text);
-		Assert.True (Controller.GameOverPad.gameObject.activeSelf);
-		Assert.True (Controller.HomeButton.gameObject.activeSelf && Controller.PlayButton.gameObject.activeSelf);
+		Assert.True (Controller.GameOverPad.gameObject.activeInHierarchy);
+		Assert.True (Controller.HomeButton.gameObject.activeInHierarchy && Controller.PlayButton.gameObject.activeInHierarchy);
 		Assert.Equal ("LEADERBOARD_ID_PLACEHOLDER 123", Local.Reports [0]);
 		Assert.Equal (5, Local.Reports.Count (Report => Report.Contains (" 12.3")));
 		Game.Start ();
@@ -227,11 +227,11 @@ public class GameTests : IDisposable {
 		Run ("wait 1");
 		Assert.Equal (X, Player.position.x);
 		Assert.Equal (VehicleX, Vehicle.transform.position.x);
-		Assert.True (Controller.PauseText.gameObject.activeSelf);
+		Assert.True (Controller.PauseText.gameObject.activeInHierarchy);
 		Assert.Equal ("PlayIcon", Controller.PlayPauseImage.sprite.name);
 		Run ("click PlayPause", "wait 0.5");
 		Assert.True (Player.position.x > X && Vehicle.transform.position.x < VehicleX);
-		Assert.False (Controller.PauseText.gameObject.activeSelf);
+		Assert.False (Controller.PauseText.gameObject.activeInHierarchy);
 		Assert.Equal ("PauseIcon", Controller.PlayPauseImage.sprite.name);
 	}
 
@@ -240,7 +240,7 @@ public class GameTests : IDisposable {
 	[InlineData ("TIME_TRIAL_4", "15:00", "14:59", "14:05")]
 	public void TimeTrial_CountsDownInMinutesAndSeconds (string Mode, string First, string Second, string Later) {
 		Play (Mode);
-		Assert.True (Controller.TimeCounterPanel.gameObject.activeSelf);
+		Assert.True (Controller.TimeCounterPanel.gameObject.activeInHierarchy);
 		Assert.Equal (First, Controller.TimeCounterText.text);
 		Run ("wait 1");
 		Assert.Equal (Second, Controller.TimeCounterText.text);
@@ -253,9 +253,9 @@ public class GameTests : IDisposable {
 		Play ("TIME_TRIAL_1");
 		Run ("down UpArrow", "wait 1", "up UpArrow", "wait 119");
 		Assert.Equal ("00:00", Controller.TimeCounterText.text);
-		Assert.False (Controller.GameOverText.gameObject.activeSelf);
+		Assert.False (Controller.GameOverText.gameObject.activeInHierarchy);
 		Run ("wait 1");
-		Assert.True (Controller.GameOverText.gameObject.activeSelf);
+		Assert.True (Controller.GameOverText.gameObject.activeInHierarchy);
 		Assert.Equal (0f, Player.position.x);
 	}
 
@@ -266,8 +266,8 @@ public class GameTests : IDisposable {
 		// The top speed passes the top close-call band.
 		Assert.True (HUD.SpeedInKMPH >= 70);
 		Run ("wait 25");
-		Assert.True (Controller.CongratsText.gameObject.activeSelf);
-		Assert.False (Controller.GameOverText.gameObject.activeSelf);
+		Assert.True (Controller.CongratsText.gameObject.activeInHierarchy);
+		Assert.False (Controller.GameOverText.gameObject.activeInHierarchy);
 		// 40 or 41 road pieces of 5 points on the 2,000 units, and 50 for the win.
 		Assert.Contains (Controller.YourScoreText.text, new [] { "250", "255" });
 	}
@@ -283,7 +283,7 @@ public class GameTests : IDisposable {
 		Assert.All (Controller.Tracks, Lane => Assert.Equal (0, Lane.GetTotalVehiclesOnTrack ()));
 		Run ("wait 0.3");
 		Assert.Equal ("3", Controller.StartText.text);
-		Assert.False (Controller.GameOverPad.gameObject.activeSelf || Controller.PlayButton.gameObject.activeSelf);
+		Assert.False (Controller.GameOverPad.gameObject.activeInHierarchy || Controller.PlayButton.gameObject.activeInHierarchy);
 		Run ("wait 2.2", "down UpArrow", "wait 1");
 		Assert.True (Player.position.x > 0f);
 		Assert.InRange (HUD.SpeedInKMPH, 1, 30);
@@ -325,7 +325,7 @@ public class GameTests : IDisposable {
 	[Fact]
 	public void Cruise_HoldsTheSpeedUntilTheBrakeOrACrash () {
 		Play ("ONE_WAY");
-		Assert.False (Controller.CruiseButton.gameObject.activeSelf);
+		Assert.False (Controller.CruiseButton.gameObject.activeInHierarchy);
 		Run ("set IsCruiseEnabled True");
 		Play ("ONE_WAY");
 		Assert.Equal (0.4f, Controller.CruiseButton.image.color.a);
@@ -344,7 +344,7 @@ public class GameTests : IDisposable {
 		Run ("click Cruise");
 		Place (1, 10f);
 		Run ("wait 2");
-		Assert.True (Controller.GameOverText.gameObject.activeSelf);
+		Assert.True (Controller.GameOverText.gameObject.activeInHierarchy);
 		Assert.False (Shared.GameData.IsCruiseActive);
 		Assert.Equal (0.4f, Controller.CruiseButton.image.color.a);
 	}
@@ -355,8 +355,8 @@ public class GameTests : IDisposable {
 	public void Controls_SteerByTiltOrByTheArrows (bool IsTiltEnabled) {
 		Run ("set IsTiltEnabled " + IsTiltEnabled);
 		Play ("ONE_WAY");
-		Assert.Equal (IsTiltEnabled, Controller.PedalNoControlsGroup.gameObject.activeSelf);
-		Assert.Equal (!IsTiltEnabled, Controller.PedalControlsGroup.gameObject.activeSelf);
+		Assert.Equal (IsTiltEnabled, Controller.PedalNoControlsGroup.gameObject.activeInHierarchy);
+		Assert.Equal (!IsTiltEnabled, Controller.PedalControlsGroup.gameObject.activeInHierarchy);
 		Run ("tilt 1", "wait 2");
 		Assert.Equal (IsTiltEnabled ? -3f : 1f, Player.position.z);
 		Run ("tilt 0", "down LeftArrow", "wait 1");
