@@ -157,10 +157,13 @@ public static class Game {
 			return true;
 		case "set":
 			FieldInfo Field = typeof(GameData).GetField (Name);
+			if (Field == null || Words.Length < 3) {
+				return false;
+			}
 			try {
 				Field.SetValue (Shared.GameData, Convert.ChangeType (Words [2], Field.FieldType, CultureInfo.InvariantCulture));
 				return true;
-			} catch (Exception Error) when (Error is NullReferenceException || Error is IndexOutOfRangeException || Error is FormatException) {
+			} catch (FormatException) {
 				return false;
 			}
 		case "save":
