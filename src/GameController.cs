@@ -526,6 +526,11 @@ public class GameController : MonoBehaviour
 	}
 	public void PlayPauseButtonClicked()
 	{
+		// The 3-2-1-GO countdown starts the game itself, so the button waits for it.
+		if (AnimStatus == AnimStates.START_3 || AnimStatus == AnimStates.START_2 || AnimStatus == AnimStates.START_1 || AnimStatus == AnimStates.START_GO)
+		{
+			return;
+		}
 		if (GameStatus == GameStates.PAUSE)
 		{
 			ResumeGame();

@@ -60,7 +60,12 @@ public class SharedObject : MonoBehaviour {
 
 			BinaryFormatter BinaryF = new BinaryFormatter ();
 			FileStream FileS = File.Open (Application.persistentDataPath + "/SavedGames.gd", FileMode.Open);
-			GameData = (GameData)BinaryF.Deserialize (FileS);
+			// A save that can't be read, corrupt or of another layout, gives way to a new one.
+			try {
+				GameData = (GameData)BinaryF.Deserialize (FileS);
+			} catch (Exception) {
+				GameData = new GameData ();
+			}
 			FileS.Close ();
 
 		} else {

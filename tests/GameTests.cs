@@ -71,6 +71,11 @@ public class GameTests : IDisposable {
 		Assert.False (Shared.GameData.HasRatingDone);
 		Assert.Equal (5, Shared.GameData.TotalFreeCashAvailability);
 		Assert.Equal (42, Shared.GameData.TotalCash);
+		// A save that can't be read gives way to a new one.
+		File.WriteAllText (Path.Combine (Folder, "SavedGames.gd"), "not a save");
+		Game.Start ();
+		Assert.Equal (0, Shared.GameData.TotalCash);
+		Assert.Equal (5, Shared.GameData.AppStoredVersion);
 	}
 
 	[Fact]
@@ -118,6 +123,8 @@ public class GameTests : IDisposable {
 	public void Countdown_Shows321GoThenTheGameRuns () {
 		Run ("play", "down UpArrow", "wait 0.25");
 		foreach (string Shown in new [] { "3", "2", "1", "GO" }) {
+			// Play/pause waits for GO.
+			Run ("click PlayPause");
 			Assert.Equal (Shown, Controller.StartText.text);
 			Assert.True (Controller.StartText.gameObject.activeInHierarchy);
 			Assert.Equal (0f, Player.position.x);
@@ -283,6 +290,7 @@ public class GameTests : IDisposable {
 		Assert.All (Controller.Tracks, Lane => Assert.Equal (0, Lane.GetTotalVehiclesOnTrack ()));
 		Run ("wait 0.3");
 		Assert.Equal ("3", Controller.StartText.text);
+		Run ("click PlayPause");
 		Assert.False (Controller.GameOverPad.gameObject.activeInHierarchy || Controller.PlayButton.gameObject.activeInHierarchy);
 		Run ("wait 2.2", "down UpArrow", "wait 1");
 		Assert.True (Player.position.x > 0f);
