@@ -93,7 +93,7 @@ public class GameController : MonoBehaviour
 	private InterstitialAd AdView;
 	private void Awake()
 	{
-		SharedObject = (SharedObject)FindObjectOfType(typeof(SharedObject));
+		SharedObject = FindObjectOfType<SharedObject>();
 	}
 	private void Start()
 	{
@@ -827,7 +827,7 @@ public class GameController : MonoBehaviour
 				Tracks[TargetTrackIndex].transform.position.z,
 				IsRightSideMovement
 			};
-			StartCoroutine("MoveVehicleAside", (AsyncParams));
+			StartCoroutine("MoveVehicleAside", AsyncParams);
 		}
 	}
 	public Boolean IsWithInTheTrack(int TrackIndex)

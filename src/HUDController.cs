@@ -10,9 +10,9 @@ public class HUDController : MonoBehaviour
 
     public int SpeedInKMPH;
 
-    public UnityEngine.UI.Text DistanceText;
-    public UnityEngine.UI.Text ScoreText;
-    public UnityEngine.UI.Text SpeedText;
+    public Text DistanceText;
+    public Text ScoreText;
+    public Text SpeedText;
     
     private SharedObject SharedObject;
     private ParticleSystem SmokeParticles;
@@ -44,7 +44,7 @@ public class HUDController : MonoBehaviour
             TotalDeltaTime += Time.deltaTime;
             // Readings refresh at most about once per second, so speed is the camera's x travel
             // over roughly one second.
-            if ((double) TotalDeltaTime > 1.0)
+            if (TotalDeltaTime > 1f)
             {
                 DistanceText.text = (TrackManager.CamPosIn10s*0.01f).ToString("F2");
                 // Floored, so travel of 10 units in the window gives 18 and a backward move gives

@@ -22,7 +22,7 @@ public class PlayerCar : MonoBehaviour {
 
 		StartPosition = transform.position;
 		GameController = GameObject.FindGameObjectWithTag ("GameController").GetComponent<GameController> ();
-		SharedObject = (SharedObject)FindObjectOfType (typeof(SharedObject));
+		SharedObject = FindObjectOfType<SharedObject> ();
 
 	}
 
