@@ -72,7 +72,7 @@ public class GameController : MonoBehaviour
 	public float TrafficVehicleSpeed = 10f;
 	public Track[] Tracks;
 	public TrafficVehicle[] TrafficVehicles;
-	//Vehicle spawining distance
+	//Vehicle spawning distance
 	public float VehicleSpwanMinDistance = 4f;
 	public float VehicleSpwanMaxDistance = 8f;
 	private int TotalDistanceTraveled;
@@ -103,11 +103,10 @@ public class GameController : MonoBehaviour
 		PlayerCar = GameObject.FindGameObjectWithTag("Player").GetComponent<PlayerCar>();
 		CameraController = Camera.main.GetComponent<CameraController>();
 		TotalCoinsText.text = SharedObject.GameData.TotalCash.ToString();
-		Renderer Renderer = PlayerCar.gameObject.GetComponent<Renderer>();
-		Renderer.material = PlayerMaterials[SharedObject.GameData.AutoModelIndex];
+		PlayerCar.GetComponent<Renderer>().material = PlayerMaterials[SharedObject.GameData.AutoModelIndex];
 		SetPedalsGroupActive();
-		BackButtonInitialPosition = new Vector3(HomeButton.transform.localPosition.x, HomeButton.transform.localPosition.y, HomeButton.transform.localPosition.z);
-		PlayButtonInitialPosition = new Vector3(PlayButton.transform.localPosition.x, PlayButton.transform.localPosition.y, PlayButton.transform.localPosition.z);
+		BackButtonInitialPosition = HomeButton.localPosition;
+		PlayButtonInitialPosition = PlayButton.localPosition;
 		HomeButton.gameObject.SetActive(false);
 		PlayButton.gameObject.SetActive(false);
 		if (!SharedObject.GameData.IsMusicOn)
@@ -320,9 +319,7 @@ public class GameController : MonoBehaviour
 	}
 	private IEnumerator TickCounterClock()
 	{
-		for (
-		; ;
-		)
+		for (;;)
 		{
 			if (GameStatus == GameStates.PLAYING)
 			{
